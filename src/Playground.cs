@@ -223,7 +223,7 @@ public class Playground : MonoBehaviour
         pgRect.yMin += roomHPaddingBot;
         // The outer edge line is half outside the frustum, so widening by half its width keeps the
         // full line inside the play area.
-        pgRect.Grown(new Vector2(edgeOutsideHalf, 0));
+        pgRect = pgRect.Grown(new Vector2(edgeOutsideHalf, 0));
         playgroundRect = pgRect;
 
         var roomRectAvailable = new Rect(pgRect);
@@ -293,9 +293,9 @@ public class Playground : MonoBehaviour
     public void SpawnMoreBall(Ball ball)
     {
         var b = SpawnBall(ball.transform.position, true); ;
-        // Random.Range(int, int) excludes the max, so this picks only -1 or 0, meaning a tilt of
-        // -30° or straight up.
-        b.rb.velocity = Quaternion.Euler(0, 0, Random.Range(-1, 1) * 30) * Vector2.up * config.ballSpawnPower;
+        // Random.Range(int, int) excludes the max, so this picks -1, 0 or 1, meaning a tilt of
+        // -30°, straight up or +30°.
+        b.rb.velocity = Quaternion.Euler(0, 0, Random.Range(-1, 2) * 30) * Vector2.up * config.ballSpawnPower;
     }
     #endregion
 
@@ -537,9 +537,8 @@ public class Playground : MonoBehaviour
     }
     public void MoveItemTo(GameItem go, int level, float delay = 0, float time = 0.5f, Action onComplete = null)
     {
-        // The tween always takes 0.5 s; the time argument is ignored. Level is only set when the
-        // tween finishes.
-        go.transform.DOMoveY(GetRowY(level), 0.5f).SetDelay(delay)
+        // Level is only set when the tween finishes.
+        go.transform.DOMoveY(GetRowY(level), time).SetDelay(delay)
             .OnComplete(() =>
             {
                 go.Level = level;
@@ -552,16 +551,16 @@ public class Playground : MonoBehaviour
     private void MoveAllItemsUp(Action onComplete = null)
     {
         // Items.Count is zero when the field is empty. The float division then gives infinity and
-        // Min keeps the max value, although that value is never used below.
+        // Min keeps the max value.
         float moveUpTime = Mathf.Min(config.moveUpEachTimeMax, config.moveUpTotalTime / items.Count);
-        // Only the last item in this ordering carries the callback. All tweens are equal in length
-        // and have no delay, so it fires when the whole step is done.
+        // Item i starts i * moveUpTime after the first. Only the last item in this ordering carries
+        // the callback; all tweens are equal in length, so it fires when the whole step is done.
         var shuffle = items.OrderBy(i => i.Level).ThenBy(i => i.transform.position.x).ToList();
 
         for (int i = 0; i < shuffle.Count; i++)
         {
             var item = shuffle[i];
-            MoveItemTo(item, item.Level + 1, onComplete: i == shuffle.Count - 1 ? onComplete : null);
+            MoveItemTo(item, item.Level + 1, i * moveUpTime, onComplete: i == shuffle.Count - 1 ? onComplete : null);
         }
     }
     #endregion

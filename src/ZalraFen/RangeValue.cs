@@ -41,10 +41,9 @@ namespace ZalraFen
         }
 
         /// <summary>
-        /// Integer Random.Range excludes the upper end, so the larger value is never returned
-        /// unless both ends are equal.
+        /// Integer Random.Range excludes its max, so 1 is added to make the larger end reachable.
         /// </summary>
-        public int Rnd => Random.Range(Mathf.Min(a, b), Mathf.Max(a, b));
+        public int Rnd => Random.Range(Mathf.Min(a, b), Mathf.Max(a, b) + 1);
 
         public float Evaluate(float i)
         {
