@@ -81,9 +81,9 @@ namespace DG.Tweening
             elapsed += dt;
             float t = duration > 0 ? Mathf.Clamp01(elapsed / duration) : 1;
             var value = get();
-            if (x) value.x = Mathf.Lerp(start.x, end.x, t);
-            if (y) value.y = Mathf.Lerp(start.y, end.y, t);
-            if (z) value.z = Mathf.Lerp(start.z, end.z, t);
+            if (x) value.x = t < 1 ? Mathf.Lerp(start.x, end.x, t) : end.x;
+            if (y) value.y = t < 1 ? Mathf.Lerp(start.y, end.y, t) : end.y;
+            if (z) value.z = t < 1 ? Mathf.Lerp(start.z, end.z, t) : end.z;
             set(value);
             if (t < 1) return false;
             onComplete?.Invoke();

@@ -7,7 +7,7 @@ using ZalraFen;
 /// The start: builds the game's scene, then plays it from typed pointer commands and prints what
 /// the screen would show after each one.
 /// </summary>
-public static class Program
+public static class Play
 {
     private const int ScreenWidth = 1080;
     private const int ScreenHeight = 1920;
