@@ -1,4 +1,6 @@
+using System;
 using UnityEngine;
+using ZalraFen;
 
 /// <summary>
 /// Something that rises through the room one row a turn: a poly or a power-up. Level is its row,
@@ -25,5 +27,22 @@ public class GameItem : MonoBehaviour
 
     public virtual void OnMovedToLevel()
     {
+    }
+
+    [Serializable]
+    public class ItemData : DataObject
+    {
+        public ItemData(GameItem item)
+        {
+            SetObject("x", item.transform.position.x);
+            SetObject("y", item.transform.position.y);
+            SetObject("level", item.Level);
+        }
+
+        public void Load(GameItem item)
+        {
+            item.transform.position = new Vector2(GetObject<float>("x"), GetObject<float>("y"));
+            item.Level = GetObject<int>("level");
+        }
     }
 }

@@ -83,13 +83,10 @@ public class Poly : GameItem
     }
 
     [Serializable]
-    public class PolyData : DataObject
+    public class PolyData : ItemData
     {
-        public PolyData(Poly poly)
+        public PolyData(Poly poly) : base(poly)
         {
-            SetObject("x", poly.transform.position.x);
-            SetObject("y", poly.transform.position.y);
-            SetObject("level", poly.Level);
             SetObject("hp", poly.HP);
             SetObject("max-hp", poly.MaxHP);
             SetObject("type", poly.type);
@@ -99,8 +96,7 @@ public class Poly : GameItem
 
         public void Load(Poly poly)
         {
-            poly.transform.position = new Vector2(GetObject<float>("x"), GetObject<float>("y"));
-            poly.Level = GetObject<int>("level");
+            base.Load(poly);
             poly.HP = GetObject<int>("hp");
             poly.MaxHP = GetObject<int>("max-hp");
             poly.type = GetObject<Type>("type");

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ZalraFen;
 
 /// <summary>
 /// A trigger that gives one more ball to the round when a shot ball passes through it, and goes.
@@ -18,19 +17,10 @@ public class PowerUp : GameItem
     }
 
     [Serializable]
-    public class PowerupData : DataObject
+    public class PowerupData : ItemData
     {
-        public PowerupData(PowerUp powerup)
+        public PowerupData(PowerUp powerup) : base(powerup)
         {
-            SetObject("x", powerup.transform.position.x);
-            SetObject("y", powerup.transform.position.y);
-            SetObject("level", powerup.Level);
-        }
-
-        public void Load(PowerUp powerup)
-        {
-            powerup.transform.position = new Vector2(GetObject<float>("x"), GetObject<float>("y"));
-            powerup.Level = GetObject<int>("level");
         }
     }
 }

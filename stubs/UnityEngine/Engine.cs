@@ -165,7 +165,6 @@ namespace UnityEngine
 
         public void SetPositions(Vector3[] values) => values.Take(positions.Length).ToArray().CopyTo(positions, 0);
 
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class AudioClip : Object { }
