@@ -554,7 +554,8 @@ public class Playground : MonoBehaviour
         // Min keeps the max value.
         float moveUpTime = Mathf.Min(config.moveUpEachTimeMax, config.moveUpTotalTime / items.Count);
         // Item i starts i * moveUpTime after the first. Only the last item in this ordering carries
-        // the callback; all tweens are equal in length, so it fires when the whole step is done.
+        // the callback; all tweens are equal in length and it starts last, so it fires when the
+        // whole step is done.
         var shuffle = items.OrderBy(i => i.Level).ThenBy(i => i.transform.position.x).ToList();
 
         for (int i = 0; i < shuffle.Count; i++)
