@@ -667,7 +667,8 @@ public class Playground : MonoBehaviour
                 if (Time.time - lastShotTime > config.autoSpeedupWait)
                 {
                     AllowSpeedup(true);
-                    if (Input.GetMouseButtonDown(0))
+                    // A press while paused, such as on the pause menu, leaves the paused time alone.
+                    if (Input.GetMouseButtonDown(0) && !paused)
                     {
                         SpeedUp(true);
                     }

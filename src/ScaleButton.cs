@@ -26,6 +26,7 @@ public class ScaleButton : Selectable, IPointerDownHandler, IPointerUpHandler, I
 
 	protected override void Awake()
 	{
+		base.Awake();
 		// All scaling is relative to the scale captured here, so repeated presses don't compound.
 		Scale0 = transform.localScale;
 	}
@@ -38,6 +39,8 @@ public class ScaleButton : Selectable, IPointerDownHandler, IPointerUpHandler, I
 		if (Enabled)
 		{
 			GoingDown = true;
+			// A press during the grow-back cancels it, so the button stays small while held.
+			GoingUp = false;
 			ScaleTo(scale, time, false);
 		}
 	}
@@ -87,16 +90,18 @@ public class ScaleButton : Selectable, IPointerDownHandler, IPointerUpHandler, I
 		float tt = 0;
 		while (tt <= t)
 		{
-			// For example, t = 0.1 and tt = 0.05 give a ratio of 0.5. The final frame clamps to 1.
+			// For example, t = 0.1 and tt = 0.05 give a ratio of 0.5.
 			float ratio = Mathf.Clamp01(tt / t);
 			transform.localScale = Vector3.Lerp(s0, s1, ratio);
 			tt += Time.deltaTime;
 			yield return null;
 		}
+		transform.localScale = s1;
 
 
-		OnScaleDone(up);
+		// Cleared first, so that a grow-back started by OnScaleDone keeps its handle.
 		ScaleRoutine = null;
+		OnScaleDone(up);
 	}
 
 	private void OnScaleDone(bool isUpDone)

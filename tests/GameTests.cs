@@ -164,6 +164,11 @@ public class GameTests
         Assert.Equal(1, Time.timeScale);
         Run(plg, "release");
         Run(plg, "wait 0.3");
+        Run(plg, "pause");
+        Run(plg, "press 540 100");
+        Assert.Equal(0, Time.timeScale);
+        Run(plg, "release");
+        Run(plg, "resume");
         Run(plg, "press 540 100");
         Assert.Equal(plg.config.speedUpTimeScale, Time.timeScale);
         Run(plg, "release");

@@ -72,9 +72,8 @@ public class LibraryTests
             slide.SlideTo(slide.tabConnections.connections[tab].t1);
             while (slide.scrollRectSnapper.tempDisable) Host.Frame();
         }
-        // The pages' centres are at 1/6, 1/2 and 5/6 of the content.
-        Assert.Equal(new[] { 0.15, 0.3, 0.45, 0.6, 0.75, 0.8333, 0.6833, 0.5333, 0.3833, 0.2333, 0.1667 }, positions);
-        Assert.Equal(1 / 6f, slide.scrollRect.horizontalNormalizedPosition, 6);
+        // The last page is at 1 and the first at 0.
+        Assert.Equal(new[] { 0.15, 0.3, 0.45, 0.6, 0.75, 0.9, 1, 0.85, 0.7, 0.55, 0.4, 0.25, 0.1, 0 }, positions);
     }
 
     [Fact]
@@ -131,6 +130,13 @@ public class LibraryTests
         for (int i = 0; i < 40; i++, Host.Frame()) shown.Add(eye.Renderer.sprite.name);
         Assert.Equal(new[] { "open", "half", "shut" }, shown.Distinct());
         Assert.Equal(("shut", 0.5), end);
+
+        // One sprite: shown at once, and the end still reported.
+        var animator = eye.GetComponent<TagAnimator>();
+        animator.animations.Add(new TaggedAnimation { tag = "wink", sprites = animator.animations[0].sprites.GetRange(1, 1) });
+        TagAnimator.Animate(eye, "wink", 0).onFinished = () => end = (eye.Renderer.sprite.name, 0);
+        Frames(1);
+        Assert.Equal(("half", 0.0), end);
     }
 
     [Fact]
@@ -186,6 +192,17 @@ public class LibraryTests
         Frames(1, true, button.transform.position);
         Frames(1, false, button.transform.position);
         Assert.Same(toggle.spriteOn, toggle.image.sprite);
+
+        // Released during the shrink, pressed again during the grow-back: it stays small while held.
+        Frames(3, true, button.transform.position);
+        Frames(9, false, button.transform.position);
+        Assert.True(button.GoingUp && button.ScaleRoutine != null);
+        Frames(30, true, button.transform.position);
+        Assert.Equal(0.8f, button.transform.localScale.x);
+        // Frames that overshoot the scale time still end on the original scale.
+        Time.timeScale = 1.8f;
+        Frames(30, false, button.transform.position);
+        Assert.Equal(1f, button.transform.localScale.x);
     }
 
     [Fact]

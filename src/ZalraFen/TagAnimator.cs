@@ -94,6 +94,9 @@ namespace ZalraFen {
                 }
             }
 
+            // With one sprite nothing has waited yet, so the finish waits a frame for the token to be
+            // listed and its onFinished set.
+            if (sprites.Count == 1) yield return null;
             FinishAnimation(guid);
         }
 

@@ -25,6 +25,8 @@ namespace ZalraFen
         [ConditionalVisibility("useDotSpacing", false)]
         public int dotCount = 20;
 
+        private Mesh mesh;
+
         protected override void OnPopulateMesh(VertexHelper vh)
         {
 
@@ -109,7 +111,8 @@ namespace ZalraFen
             if (vertHelper != null)
             {
                 BuildDots();
-                Mesh mesh = new Mesh();
+                // One mesh is kept and refilled, so rebuilds don't leak meshes.
+                if (mesh == null) mesh = new Mesh();
                 vertHelper.FillMesh(mesh);
                 canvasRenderer.SetMesh(mesh);
             }

@@ -77,9 +77,10 @@ namespace ZalraFen
             scrollRectSnapper.tempDisable = true;
 
             Bounds bounds = scrollRect.content.GetWorldBounds();
-            // The tab's x position as a 0..1 fraction of the content's world width, which is what
-            // horizontalNormalizedPosition uses.
-            float target = Mathf.InverseLerp(bounds.min.x, bounds.max.x, tab.transform.position.x);
+            float halfView = scrollRect.viewport.GetWorldBounds().extents.x;
+            // The normalized position that centres the viewport on the tab: 0..1 spans the content's
+            // width less the viewport's, as horizontalNormalizedPosition does.
+            float target = Mathf.InverseLerp(bounds.min.x + halfView, bounds.max.x - halfView, tab.transform.position.x);
             float current = scrollRect.horizontalNormalizedPosition;
             float diff = target - current;
             // The step carries the sign of diff, so diff/step is never negative. When diff is 0 no

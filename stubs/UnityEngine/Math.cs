@@ -138,6 +138,7 @@ namespace UnityEngine
     public struct Bounds
     {
         public Vector3 min, max;
+        public Vector3 extents => (max - min) / 2;
 
         public Bounds(Vector3 center, Vector3 size)
         {
