@@ -74,6 +74,7 @@ public class LibraryTests
         }
         // The last page is at 1 and the first at 0.
         Assert.Equal(new[] { 0.15, 0.3, 0.45, 0.6, 0.75, 0.9, 1, 0.85, 0.7, 0.55, 0.4, 0.25, 0.1, 0 }, positions);
+        Assert.Equal(0, slide.scrollRect.horizontalNormalizedPosition, 6);
     }
 
     [Fact]
