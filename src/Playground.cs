@@ -292,7 +292,7 @@ public class Playground : MonoBehaviour
 
     public void SpawnMoreBall(Ball ball)
     {
-        var b = SpawnBall(ball.transform.position, true); ;
+        var b = SpawnBall(ball.transform.position, true);
         // Random.Range(int, int) excludes the max, so this picks -1, 0 or 1, meaning a tilt of
         // -30°, straight up or +30°.
         b.rb.velocity = Quaternion.Euler(0, 0, Random.Range(-1, 2) * 30) * Vector2.up * config.ballSpawnPower;
@@ -379,7 +379,7 @@ public class Playground : MonoBehaviour
                                     float xx = Random.Range(roomRect.xMin, roomRect.xMax);
                                     xx = (xx - roomRect.center.x) * 0.5f + roomRect.center.x;
                                     Vector2 vv = new Vector2(xx, roomRect.yMax);
-                                    Vector2 moveDir = (vv-(Vector2)ball.transform.position);
+                                    Vector2 moveDir = vv - (Vector2)ball.transform.position;
                                     ball.rb.AddForce(moveDir * 3, ForceMode2D.Impulse);
                                     ball.SetBallIdle();
 
@@ -736,7 +736,7 @@ public class Playground : MonoBehaviour
         {
 			// Everything that finishes the game runs in the ad callback whatever the ad result is,
 			// so until it fires the state is not Over and nothing blocks a second call.
-			garlavio.ad.AdsMaster.ShowInterstitial(new InterstitialCallBack((ShowAdResult result) => {
+			AdsMaster.ShowInterstitial(new InterstitialCallBack((ShowAdResult result) => {
 
 				SpeedUp(false);
 				PlaygroundData.ClearSavedData();
@@ -781,7 +781,7 @@ public class Playground : MonoBehaviour
             .ThenBy(b => ((Vector2)b.transform.position - idleBallStart).sqrMagnitude)
             .ToList();
 
-        var dir = (v - idleBallStart);
+        var dir = v - idleBallStart;
         dir = dir.normalized * config.ballShootPower;
 
         float moveTime = 0.125f;
@@ -824,9 +824,7 @@ public class Playground : MonoBehaviour
     {
         Ray r = cam.ScreenPointToRay(v);
         // Taking the ray origin only gives the pointed-at point when the camera is orthographic.
-        Vector2 p = (Vector2)r.origin;
-
-        return p;
+        return r.origin;
     }
 
     public void AddScore(int i)
@@ -851,7 +849,7 @@ public class Playground : MonoBehaviour
         difficulty++;
 
         // Both the lower and upper hit-point bounds rise by the configured step.
-        polyHitPoint += config.incrementHitPoints; ;
+        polyHitPoint += config.incrementHitPoints;
     }
     #endregion
 

@@ -20,7 +20,6 @@ namespace ZalraFen
             // Moving average with weight 0.1 that smooths the readout. Unscaled time keeps it true
             // when timeScale is slowed or paused.
             deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
-            float msec = deltaTime * 1000.0f;
             float fps = 1.0f / deltaTime;
             text.text = fps.ToString("f0");
         }

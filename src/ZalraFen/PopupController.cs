@@ -72,8 +72,7 @@ namespace ZalraFen {
         {
             if (popupTagDict.ContainsKey(tag))
             {
-                var pop = popupTagDict[tag];
-                return ShowPopup(pop, data);
+                return ShowPopup(popupTagDict[tag], data);
             }
 
             Debug.LogWarning("No popup with tag "+tag);
