@@ -360,8 +360,8 @@ public class Playground : MonoBehaviour
         var dr2 = ((Vector2)ball.transform.position - cornerRight).sqrMagnitude;
 
         bool left = dl2 < dr2;
-        Vector2 per = left ? cornerLeft : cornerRight;
-        ball.rb.DOMove(per, 0.25f)
+        Vector2 corner = left ? cornerLeft : cornerRight;
+        ball.rb.DOMove(corner, 0.25f)
             .OnComplete(() =>
             {
                 ball.SetBallSuck();
@@ -376,14 +376,14 @@ public class Playground : MonoBehaviour
                             ball.rb.DOMoveX(sx, 0.1f).SetUpdate(true)
                                 .OnComplete(() =>
                                 {
-                                    float xx = Random.Range(roomRect.xMin, roomRect.xMax);
-                                    xx = (xx - roomRect.center.x) * 0.5f + roomRect.center.x;
-                                    Vector2 vv = new Vector2(xx, roomRect.yMax);
-                                    Vector2 moveDir = vv - (Vector2)ball.transform.position;
+                                    float targetX = Random.Range(roomRect.xMin, roomRect.xMax);
+                                    targetX = (targetX - roomRect.center.x) * 0.5f + roomRect.center.x;
+                                    Vector2 target = new Vector2(targetX, roomRect.yMax);
+                                    Vector2 moveDir = target - (Vector2)ball.transform.position;
                                     ball.rb.AddForce(moveDir * 3, ForceMode2D.Impulse);
                                     ball.SetBallIdle();
 
-                                    Debug.DrawLine(ball.transform.position, vv);
+                                    Debug.DrawLine(ball.transform.position, target);
                                 });
                         });
 
@@ -398,15 +398,15 @@ public class Playground : MonoBehaviour
 
         // Positions are drawn from a copy without replacement, so two items never share a column,
         // and the spawn count is capped by the number of columns.
-        var ls = new List<Vector2>(spawnPoss);
+        var freeSpawnPoss = new List<Vector2>(spawnPoss);
 
         int count = config.GetPolySpawnCount();
         for (int i = 0; i < count; i++)
         {
-            if (ls.Count <= 0) break;
+            if (freeSpawnPoss.Count <= 0) break;
 
-            var itemPos = ls[Random.Range(0, ls.Count)];
-            ls.Remove(itemPos);
+            var itemPos = freeSpawnPoss[Random.Range(0, freeSpawnPoss.Count)];
+            freeSpawnPoss.Remove(itemPos);
 
             var canSpawnPoly = Random.value > config.powerupChance;
             // In turn mode the random chance is overridden: on every powerupEachTurn-th turn the
@@ -492,18 +492,18 @@ public class Playground : MonoBehaviour
         var spawnedObject = GameObject.Instantiate(powerupPrefab, itemsParent);
         spawnedObject.transform.position = spawnPos;
 
-        var poly = spawnedObject.GetComponent<PowerUp>();
+        var powerup = spawnedObject.GetComponent<PowerUp>();
 
-        poly.Playground = this;
+        powerup.Playground = this;
 
-        poly.Size = this.polySize * 0.5f;
-        poly.Level = -1;
-        poly.MaxLevel = roomRows - 1;
+        powerup.Size = this.polySize * 0.5f;
+        powerup.Level = -1;
+        powerup.MaxLevel = roomRows - 1;
 
-        poly.OnSpawned();
+        powerup.OnSpawned();
 
-        items.Add(poly);
-        return poly;
+        items.Add(powerup);
+        return powerup;
     }
 
     public void PauseGame()
@@ -556,12 +556,12 @@ public class Playground : MonoBehaviour
         // Item i starts i * moveUpTime after the first. Only the last item in this ordering carries
         // the callback; all tweens are equal in length and it starts last, so it fires when the
         // whole step is done.
-        var shuffle = items.OrderBy(i => i.Level).ThenBy(i => i.transform.position.x).ToList();
+        var ordered = items.OrderBy(i => i.Level).ThenBy(i => i.transform.position.x).ToList();
 
-        for (int i = 0; i < shuffle.Count; i++)
+        for (int i = 0; i < ordered.Count; i++)
         {
-            var item = shuffle[i];
-            MoveItemTo(item, item.Level + 1, i * moveUpTime, onComplete: i == shuffle.Count - 1 ? onComplete : null);
+            var item = ordered[i];
+            MoveItemTo(item, item.Level + 1, i * moveUpTime, onComplete: i == ordered.Count - 1 ? onComplete : null);
         }
     }
     #endregion

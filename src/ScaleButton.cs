@@ -72,28 +72,28 @@ public class ScaleButton : Selectable, IPointerDownHandler, IPointerUpHandler, I
 	/// <summary>
 	/// Only one scale routine runs at a time. A new one starts from the current scale.
 	/// </summary>
-	private void ScaleTo(float f, float t, bool up)
+	private void ScaleTo(float factor, float duration, bool up)
 	{
 		if (ScaleRoutine != null)
 		{
 			StopCoroutine(ScaleRoutine);
 		}
 
-		ScaleRoutine = StartCoroutine(DoScaleTo(f, t, up));
+		ScaleRoutine = StartCoroutine(DoScaleTo(factor, duration, up));
 	}
 
 
-	private IEnumerator DoScaleTo(float f, float t, bool up)
+	private IEnumerator DoScaleTo(float factor, float duration, bool up)
 	{
 		Vector3 s0 = transform.localScale;
-		Vector3 s1 = Scale0 * f;
-		float tt = 0;
-		while (tt <= t)
+		Vector3 s1 = Scale0 * factor;
+		float elapsed = 0;
+		while (elapsed <= duration)
 		{
-			// For example, t = 0.1 and tt = 0.05 give a ratio of 0.5.
-			float ratio = Mathf.Clamp01(tt / t);
+			// For example, a duration of 0.1 and 0.05 elapsed give a ratio of 0.5.
+			float ratio = Mathf.Clamp01(elapsed / duration);
 			transform.localScale = Vector3.Lerp(s0, s1, ratio);
-			tt += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			yield return null;
 		}
 		transform.localScale = s1;

@@ -10,7 +10,7 @@ namespace ZalraFen {
         /// <summary>
         /// The top popup is the active visible one with the highest sibling index.
         /// </summary>
-        private UIPopup TopPopup => visiblePopups.OrderBy(arg1 => arg1.RenderOrder).LastOrDefault(pop => pop.gameObject.activeSelf);
+        private UIPopup TopPopup => visiblePopups.OrderBy(pop => pop.RenderOrder).LastOrDefault(pop => pop.gameObject.activeSelf);
         private int TopPopupLevel {
             get {
                 var top = TopPopup;

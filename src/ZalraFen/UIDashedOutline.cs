@@ -58,20 +58,20 @@ namespace ZalraFen
             vertHelper.Clear();
             var texRect = sprite != null ? sprite.LocalTextureRect() : new Rect(0, 0, 1, 1);
 
-            int dot = dotCount;
+            int count = dotCount;
             if (useDotSpacing)
             {
                 // With spacing, the count follows the outline length. For example, length 20 and
                 // spacing 0.5 give 30 per dot, so a 600 circumference holds 20 dots.
                 float maxDim = dotSize.y * (1.0f + dotSpacing);
-                dot = Mathf.FloorToInt(roundedRect.circumference / maxDim);
+                count = Mathf.FloorToInt(roundedRect.circumference / maxDim);
             }
 
-            for (int i = 0; i < dot; i++)
+            for (int i = 0; i < count; i++)
             {
                 // t is the fraction along the outline, and rotationShift slides every dot by the
                 // same amount.
-                float t = (float)i / dot + rotationShift;
+                float t = (float)i / count + rotationShift;
                 var pd = roundedRect.GetPoint(t, true);
                 // off runs half the dot length along the outline, and perp runs half the width
                 // across it.

@@ -103,13 +103,13 @@ namespace ZalraFen
             scrollRectSnapper.tempDisable = false;
         }
 
-        private void OnScrollValueChanged(Vector2 arg0)
+        private void OnScrollValueChanged(Vector2 newPos)
         {
             float width = indicator.anchorMax.x - indicator.anchorMin.x;
 
             // Clamps the centre so the indicator stays inside 0..1 and keeps its width. A width of
             // 0.25 limits the centre to 0.125..0.875.
-            float spot = Mathf.Clamp(arg0.x, width/2f, 1f-width/2f);
+            float spot = Mathf.Clamp(newPos.x, width/2f, 1f-width/2f);
             indicator.anchorMin = new Vector2(spot - width/2f, indicator.anchorMin.y);
             indicator.anchorMax = new Vector2(spot + width/2f, indicator.anchorMax.y);
         }
